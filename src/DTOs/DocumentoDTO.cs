@@ -1,0 +1,13 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace PELRAFEN.DTOs
+{
+    /// <summary>
+    /// Declares no members, so it carries no data.
+    /// </summary>
+    public class DocumentoDTO
+    {
+        
+    }
+
+}
