@@ -91,7 +91,7 @@ namespace PELRAFEN
             // ---------------------------------------------------------
             // 1. LÓGICA DE REFERIDOS
             // ---------------------------------------------------------
-            if (uri.Host == "referidos.example" && uri.Segments.Contains("invite/"))
+            if (uri.Host == "app.example" && uri.Segments.Contains("invite/"))
             {
                 string codigoReferido = uri.Segments.LastOrDefault()?.Trim('/');
 

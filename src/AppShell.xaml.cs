@@ -24,7 +24,7 @@ namespace PELRAFEN
             Routing.RegisterRoute("ReportarPagoPage", typeof(Views.ReportarPagoPage));
             Routing.RegisterRoute("DetallePagoPage", typeof(Views.DetallePagoPage));
             Routing.RegisterRoute("ConfiguracionPerfilPage", typeof(Views.ConfiguracionPerfilPage));
-            Routing.RegisterRoute("CambiarPasswordPage", typeof(ViewsModels.CambiarPasswordViewModel));
+            Routing.RegisterRoute("CambiarPasswordPage", typeof(Views.CambiarPasswordPage));
             Routing.RegisterRoute("RecuperarPasswordPage", typeof(Views.RecuperarPasswordPage));
             Routing.RegisterRoute("StreamingHostPage", typeof(Views.StreamingHostPage));
             Routing.RegisterRoute("CrearContraseniaPage", typeof(Views.CrearContraseniaPage));

@@ -3,7 +3,6 @@ using FFImageLoading.Maui;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Maui.Hosting;
 using Microsoft.Maui.LifecycleEvents;
-using Plugin.Firebase.Core.Platforms.Android;
 using Plugin.Maui.Biometric;
 using PELRAFEN.Services;
 using PELRAFEN.Services.Alertas;
@@ -27,17 +26,20 @@ using System.Globalization;
 using System.Reflection;
 using Syncfusion.Maui.Toolkit.Hosting;
 using Microsoft.Maui.LifecycleEvents;
-using Android.Gms.Auth.Api.SignIn;
-using Android.Gms.Common;
-using Android.Gms.Tasks;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Handlers;
 using Microsoft.Maui.Controls.Handlers.Items;
+#if ANDROID
+using Plugin.Firebase.Core.Platforms.Android;
+using Android.Gms.Auth.Api.SignIn;
+using Android.Gms.Common;
+using Android.Gms.Tasks;
 using Android.Runtime;
 using Android.OS;
 using Android.Views;
 using Android.Graphics;
 using Android.Content.Res;
+#endif
 
 namespace PELRAFEN
 {
@@ -118,7 +120,7 @@ namespace PELRAFEN
             builder.Services.AddSingleton<ISolicitudesService, SolicitudesService>();
             builder.Services.AddSingleton<IPagosService, PELRAFEN.Services.Pagos.PagosService>();
             builder.Services.AddSingleton<PELRAFEN.Services.RedesSociales.IRedesSocialesService, RedesSociales>();
-            builder.Services.AddSingleton<IReferidosService, ReferidosService>();
+            builder.Services.AddSingleton<IReferidosService, PELRAFEN.Services.Referidos.ReferidosService>();
             builder.Services.AddSingleton<INotificacionesService, NotificacionesService>();
             builder.Services.AddSingleton<ICategoriaService, CategoriaService>();
             builder.Services.AddSingleton<IUsuarioApiService, UsuarioApiService>();
@@ -192,6 +194,9 @@ namespace PELRAFEN
 
             builder.Services.AddTransient<Views.ConfiguracionPerfilPage>();
             builder.Services.AddTransient<ViewsModels.ConfiguracionPerfilViewModel>();
+
+            builder.Services.AddTransient<Views.CambiarPasswordPage>();
+            builder.Services.AddTransient<ViewsModels.CambiarPasswordViewModel>();
 
             builder.Services.AddTransient<Views.NotificacionesPage>();
             builder.Services.AddTransient<ViewsModels.NotificacionesViewModel>();

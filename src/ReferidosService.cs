@@ -34,7 +34,7 @@ public class ReferidosService : IReferidosService
                     new AuthenticationHeaderValue("Bearer", _sessionService.CurrentUser.Token);
             }
 
-            var usuarioId = _sessionService.CurrentUser?.IdUsuario;
+            var usuarioId = _sessionService.CurrentUser?.UsuarioId;
 
             var apiSettings = _configuration.GetRequiredSection("ApiSettings").Get<ApiConfigurationSetting>();
             var url = $"{apiSettings.UrlBase}/Referidos?usuarioId={usuarioId}";

@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using PELRAFEN.DAL.PELRAFEN_DB;
 using System;
 
 namespace PELRAFEN.DTOs

@@ -13,6 +13,7 @@ public partial class LandingPage : ContentPage
 		// Builds the whole page in code; bindings such as "Banners" and "IsOffline" resolve
 		// against whatever BindingContext is set later.
 		InitializeComponent();
+		BindingContext = ServiceHelper.GetService<PELRAFEN.ViewsModels.LandingViewModel>();
 	}
 
 	private void InitializeComponent()
@@ -310,6 +311,135 @@ public partial class LandingPage : ContentPage
 		refreshView.SetBinding(RefreshView.IsRefreshingProperty, "IsRefreshing");
 
 		Content = refreshView;
+	}
+
+	private View LoadBannerTemplate()
+	{
+		var grid = new Grid();
+		var tap = new TapGestureRecognizer();
+		tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.BannerSeleccionadoCommand", source: LandingRoot));
+		tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+		grid.GestureRecognizers.Add(tap);
+
+		var image = new Image { Aspect = Aspect.AspectFill };
+		image.SetBinding(Image.SourceProperty, "ImagenUrl");
+		grid.Children.Add(image);
+
+		grid.Children.Add(new BoxView
+		{
+			HeightRequest = 100,
+			VerticalOptions = LayoutOptions.End,
+			Background = new LinearGradientBrush
+			{
+				StartPoint = new Point(0, 0),
+				EndPoint = new Point(0, 1),
+				GradientStops =
+				{
+					new GradientStop(Colors.Transparent, 0.0f),
+					new GradientStop(Color.FromArgb("#99000000"), 1.0f)
+				}
+			}
+		});
+
+		var description = new Label
+		{
+			TextColor = Colors.White,
+			FontFamily = "NexaHeavy",
+			FontSize = 20,
+			LineBreakMode = LineBreakMode.TailTruncation,
+			MaxLines = 2,
+			VerticalOptions = LayoutOptions.End,
+			Margin = new Thickness(20, 0, 20, 15)
+		};
+		description.SetBinding(Label.TextProperty, "Descripcion");
+		grid.Children.Add(description);
+		return grid;
+	}
+
+	private View LoadCategoryTemplate()
+	{
+		var chip = new Border
+		{
+			Padding = new Thickness(15, 8),
+			StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(20) },
+			Stroke = new SolidColorBrush(GetColor("Primary"))
+		};
+		var tap = new TapGestureRecognizer();
+		tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.SeleccionarCategoriaCommand", source: LandingRoot));
+		tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+		chip.GestureRecognizers.Add(tap);
+
+		var name = new Label { FontSize = 14, VerticalOptions = LayoutOptions.Center };
+		name.SetBinding(Label.TextProperty, "Nombre");
+		name.SetAppThemeColor(Label.TextColorProperty, GetColor("Black"), GetColor("White"));
+		chip.Content = name;
+		return chip;
+	}
+
+	private View LoadCatalogTemplate()
+	{
+		var card = new VerticalStackLayout { WidthRequest = 200, Spacing = 5 };
+		var image = new Image { Aspect = Aspect.AspectFill, HeightRequest = 200 };
+		image.SetBinding(Image.SourceProperty, "ImagenUrl");
+		var title = new Label { FontSize = 14, FontAttributes = FontAttributes.Bold, LineBreakMode = LineBreakMode.TailTruncation };
+		title.SetBinding(Label.TextProperty, "Titulo");
+		title.SetAppThemeColor(Label.TextColorProperty, GetColor("Black"), GetColor("White"));
+		var price = new Label { FontSize = 14, TextColor = GetColor("Primary") };
+		price.SetBinding(Label.TextProperty, new Binding("Precio", stringFormat: "$ {0:N2}"));
+		card.Children.Add(image);
+		card.Children.Add(title);
+		card.Children.Add(price);
+		return card;
+	}
+
+	private View LoadTopPlanTemplate()
+	{
+		var card = new VerticalStackLayout { Spacing = 5 };
+		var tap = new TapGestureRecognizer();
+		tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.VerPlanCommand", source: LandingRoot));
+		tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+		card.GestureRecognizers.Add(tap);
+
+		var image = new Image { Aspect = Aspect.AspectFill, HeightRequest = 120 };
+		image.SetBinding(Image.SourceProperty, "ImagenPortada");
+		var title = new Label { FontSize = 14, FontAttributes = FontAttributes.Bold };
+		title.SetBinding(Label.TextProperty, "Titulo");
+		title.SetAppThemeColor(Label.TextColorProperty, GetColor("Black"), GetColor("White"));
+		var instalment = new Label { FontSize = 12, TextColor = GetColor("Primary") };
+		instalment.SetBinding(Label.TextProperty, new Binding("Monto_Cuotas", stringFormat: "Cuota $ {0:N2}"));
+		var frequency = new Label { FontSize = 12, TextColor = Colors.Gray };
+		frequency.SetBinding(Label.TextProperty, "FrecuenciaDes");
+		card.Children.Add(image);
+		card.Children.Add(title);
+		card.Children.Add(instalment);
+		card.Children.Add(frequency);
+		return card;
+	}
+
+	private View LoadCommentTemplate()
+	{
+		var card = new Border
+		{
+			WidthRequest = 260,
+			Padding = new Thickness(15),
+			StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(15) },
+			StrokeThickness = 0
+		};
+		card.SetAppThemeColor(VisualElement.BackgroundColorProperty, GetColor("White"), GetColor("BackgroundCardDashboardDarck"));
+
+		var stack = new VerticalStackLayout { Spacing = 8 };
+		var user = new Label { FontSize = 14, FontAttributes = FontAttributes.Bold };
+		user.SetBinding(Label.TextProperty, "Usuario.NombreCorto");
+		user.SetAppThemeColor(Label.TextColorProperty, GetColor("Black"), GetColor("White"));
+		var text = new Label { FontSize = 12, TextColor = Colors.Gray, MaxLines = 4, LineBreakMode = LineBreakMode.TailTruncation };
+		text.SetBinding(Label.TextProperty, "Descripcion");
+		var stars = new Label { FontSize = 12, TextColor = GetColor("Primary") };
+		stars.SetBinding(Label.TextProperty, new Binding("Valoracion", stringFormat: "★ {0}/5"));
+		stack.Children.Add(user);
+		stack.Children.Add(text);
+		stack.Children.Add(stars);
+		card.Content = stack;
+		return card;
 	}
 
 	private static Color GetColor(string key)

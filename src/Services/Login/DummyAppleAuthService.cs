@@ -8,7 +8,7 @@ namespace PELRAFEN.Services.Login
     /// </summary>
     public class DummyAppleAuthService : IAppleAuthService
     {
-        public Task<(string token, string email, string name)> AuthenticateAsync()
+        public Task<(string IdToken, string Email, string Nombre)> AuthenticateAsync()
         {
             return Task.FromResult((string.Empty, string.Empty, string.Empty));
         }

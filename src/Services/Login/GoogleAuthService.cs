@@ -20,7 +20,7 @@ namespace PELRAFEN.Services.Login
         {
             _configuration = configuration;
         }
-        public async Task<(string token, string email, string name, string pictureUrl)> AuthenticateAsync()
+        public async Task<(string idToken, string email, string nombre, string fotoUrl)> AuthenticateAsync()
         {
             try
             {

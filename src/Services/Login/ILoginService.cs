@@ -25,6 +25,10 @@ namespace PELRAFEN.Services.Login
         Task<(bool exito, string mensaje)> RestablecerPasswordAsync(string email, string otp, string nuevaPassword);
         Task<bool> LogoutAsync(string url, Guid idUsuario);
         /// <summary>
+        /// Changes a known password; the message explains a failure.
+        /// </summary>
+        Task<(bool exito, string mensaje)> CambiarPasswordAsync(Guid idUsuario, string passwordActual, string nuevaPassword);
+        /// <summary>
         /// Sets a password using a token instead of the one-time code.
         /// </summary>
         Task<PELRAFEN.HttpResponse.HttpResponse<bool>> SetNewPasswordAsync(string token, string nuevaContrasenia);

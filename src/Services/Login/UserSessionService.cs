@@ -175,11 +175,9 @@ namespace PELRAFEN.Services.Login
                         CurrentUser.Codigo = finalData.Data.Codigo;
                         
                         // 3. Guardar el usuario actualizado en persistencia local
-                        var jsonUser = Newtonsoft.Json.JsonConvert.SerializeObject(CurrentUser);
-                        // Saved under user_session in SecureStorage with Newtonsoft, which differs
-                        // from the Preferences key read by LoadSessionAsync, so a restart still
-                        // loads the earlier profile.
-                        await SecureStorage.SetAsync("user_session", jsonUser);
+                        // Saved as SaveSessionAsync does, so LoadSessionAsync reads it back.
+                        var jsonUser = System.Text.Json.JsonSerializer.Serialize(CurrentUser);
+                        Preferences.Set(UserKey, jsonUser);
 
                         return true;
                     }
