@@ -34,8 +34,11 @@ public sealed class Bucle : SynchronizationContext, IDisposable
 
     public void Encolar(Action accion)
     {
+        // Once the app is closed its leftovers have nowhere to run, as on a phone.
+        if (_cola.IsAddingCompleted) return;
         Interlocked.Increment(ref _pendientes);
-        if (!_cola.TryAdd(accion)) Interlocked.Decrement(ref _pendientes);
+        try { _cola.Add(accion); }
+        catch (InvalidOperationException) { Interlocked.Decrement(ref _pendientes); }
     }
 
     public Task Ejecutar(Action accion) => Ejecutar(() => { accion(); return true; });
