@@ -482,6 +482,10 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
                 dibujo.Objetivo($"{sangria}(deslizador {deslizador.Minimum:0.##}–{deslizador.Maximum:0.##}) {deslizador.Value:0.##}", "deslizador",
                     deslizar: v => deslizador.Value = v, activo: habilitado);
                 return;
+            case Image imagen when imagen.Source is UriImageSource or FileImageSource:
+                var fuente = imagen.Source is UriImageSource uri ? uri.Uri?.ToString() : ((FileImageSource)imagen.Source).File;
+                if (!string.IsNullOrEmpty(fuente)) dibujo.Linea($"{sangria}(imagen) {fuente}");
+                return;
             case ProgressBar progreso:
                 dibujo.Linea($"{sangria}(progreso {progreso.Progress:P0})");
                 return;
