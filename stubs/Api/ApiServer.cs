@@ -49,8 +49,8 @@ public static class ApiServer
     private static IResult Sobre(object? data, string mensaje = "OK", string? token = null, int conteo = 0) =>
         Results.Json(new { Action = true, Message = mensaje, StatusCode = 200, Data = data, Token = token, CountRecord = conteo }, Json);
 
-    private static IResult Falla(int estado, string mensaje) =>
-        Results.Json(new { Action = false, Message = mensaje, StatusCode = estado, Data = (object?)null, Token = (string?)null, CountRecord = 0 }, Json, statusCode: estado);
+    private static IResult Falla(int estado, string mensaje, object? data = null) =>
+        Results.Json(new { Action = false, Message = mensaje, StatusCode = estado, Data = data, Token = (string?)null, CountRecord = 0 }, Json, statusCode: estado);
 
     private static void Mapear(RouteGroupBuilder api, string prefijo, Datos d)
     {
@@ -197,9 +197,9 @@ public static class ApiServer
             lock (candado)
             {
                 if (string.IsNullOrEmpty(r.Token) || !d.TokensContrasenia.Remove(r.Token, out var id))
-                    return Falla(400, "El enlace no es válido o ya fue usado.");
+                    return Falla(400, "El enlace no es válido o ya fue usado.", false);
                 if (string.IsNullOrWhiteSpace(r.NuevaContrasenia))
-                    return Falla(400, "La contraseña no puede ser vacía.");
+                    return Falla(400, "La contraseña no puede ser vacía.", false);
                 d.Usuarios.First(u => u.UsuarioId == id).Password = Hash(r.NuevaContrasenia);
                 return Sobre(true, "Tu contraseña fue creada. Ya puedes ingresar.");
             }

@@ -92,4 +92,26 @@ public class CatalogoTests
         Assert.Contains(solicitudes.EnumerateArray(), s => s.GetProperty("plan").GetProperty("titulo").GetString() == "Empire Horse 150"
             && s.GetProperty("estatus").GetString() == "N");
     }
+
+    [Fact]
+    public async Task UnaSesionVencidaAlSolicitarDevuelveALaPortada()
+    {
+        await using var telefono = await Telefonos.EncenderAsync();
+        await telefono.IngresarAsync();
+        await telefono.MenuAsync();
+        await telefono.TocarAsync("Financiamiento");
+        await telefono.TocarAsync("Motos Urbanas");
+        await telefono.TocarAsync("Suzuki GN 125");
+        await telefono.EsperarAsync("INCLUYE");
+
+        var usuario = await Telefonos.ConsultarAsync("/Usuarios/usu/{id}");
+        using (var http = new HttpClient())
+            await http.PostAsync($"{PELRAFEN.Api.ApiServer.UrlBase()}/Login/Logout",
+                System.Net.Http.Json.JsonContent.Create(new { IdUsuario = usuario.GetProperty("usuarioId").GetGuid() }));
+
+        await telefono.TocarAsync("Solicitar este plan");
+        await telefono.EsperarAsync("Tu sesión venció");
+        await telefono.TocarAsync("OK");
+        await telefono.EsperarAsync("Catálogo Destacado");
+    }
 }
