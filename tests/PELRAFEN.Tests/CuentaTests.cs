@@ -63,7 +63,7 @@ public class CuentaTests
     }
 
     [Fact]
-    public async Task UnEnlaceDeContrasenaUsadoOInventadoSeRechaza()
+    public async Task UnEnlaceDeContrasenaInventadoSeRechaza()
     {
         await using var telefono = await Telefonos.EncenderAsync();
         await telefono.EsperarAsync("Crear cuenta");

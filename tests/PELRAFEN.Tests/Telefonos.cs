@@ -34,16 +34,42 @@ public static class Telefonos
         return ruta;
     }
 
-    /// <summary>Calls the API as the given user would, for checks the screens don't show.</summary>
-    public static async Task<JsonElement> ConsultarAsync(string ruta, string correo = Cliente, string clave = ClaveCliente)
+    /// <summary>Registers a client through the API and sets the password of the e-mailed link.</summary>
+    public static async Task CrearClienteAsync(string correo, string clave)
     {
         using var http = new HttpClient();
         var url = ApiServer.UrlBase();
-        var login = await http.PostAsJsonAsync($"{url}/Login", new { Username = correo, Password = clave });
+        var registro = await http.PostAsJsonAsync($"{url}/Usuarios/Register", new
+        {
+            Nombres = "Pedro", Apellidos = "Mora", Correo_Electronico = correo, Codigo = Random.Shared.Next(10_000_000, 99_999_999).ToString(), Telefono = "04161234567"
+        });
+        registro.EnsureSuccessStatusCode();
+        var token = Correo.UltimoPara(correo)!.Split("token=")[1];
+        (await http.PostAsJsonAsync($"{url}/auth/set-password", new { Token = token, NuevaContrasenia = clave })).EnsureSuccessStatusCode();
+    }
+
+    /// <summary>Sends a call as the given user would, for changes no screen of the app makes.</summary>
+    public static async Task<HttpResponseMessage> EnviarAsync(string ruta, object cuerpo, string correo = Cliente, string clave = ClaveCliente)
+    {
+        var (http, id) = await SesionAsync(correo, clave);
+        using (http)
+            return await http.PostAsJsonAsync($"{ApiServer.UrlBase()}{ruta.Replace("{id}", id)}", cuerpo);
+    }
+
+    private static async Task<(HttpClient, string)> SesionAsync(string correo, string clave)
+    {
+        var http = new HttpClient();
+        var login = await http.PostAsJsonAsync($"{ApiServer.UrlBase()}/Login", new { Username = correo, Password = clave });
         var sesion = await login.Content.ReadFromJsonAsync<JsonElement>();
         http.DefaultRequestHeaders.Authorization = new("Bearer", sesion.GetProperty("token").GetString());
-        var id = sesion.GetProperty("data").GetProperty("usuarioId").GetString();
-        var respuesta = await http.GetFromJsonAsync<JsonElement>($"{url}{ruta.Replace("{id}", id)}");
-        return respuesta.GetProperty("data");
+        return (http, sesion.GetProperty("data").GetProperty("usuarioId").GetString()!);
+    }
+
+    /// <summary>Calls the API as the given user would, for checks the screens don't show.</summary>
+    public static async Task<JsonElement> ConsultarAsync(string ruta, string correo = Cliente, string clave = ClaveCliente)
+    {
+        var (http, id) = await SesionAsync(correo, clave);
+        using (http)
+            return (await http.GetFromJsonAsync<JsonElement>($"{ApiServer.UrlBase()}{ruta.Replace("{id}", id)}")).GetProperty("data");
     }
 }
