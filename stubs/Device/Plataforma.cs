@@ -62,7 +62,7 @@ public static class Plataforma
             ".pdf" => "application/pdf",
             _ => "application/octet-stream"
         };
-        return new FileResult(Path.GetFullPath(ruta), tipo);
+        return Archivos.Crear(Path.GetFullPath(ruta), tipo);
     }
 }
 
