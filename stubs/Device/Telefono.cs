@@ -40,7 +40,6 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
     private Page? _paginaMostrada;
     private List<Objetivo> _objetivos = new();
     private bool _menuAbierto;
-    private Element? _omitir;
 
     static Telefono()
     {
@@ -320,6 +319,10 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
         return _bucle.Ejecutar(() => _conectividad.Cambiar(enLinea));
     }
 
+    /// <summary>The colour of the shown text, as #RRGGBB, for what the screen tells by colour alone.</summary>
+    public Task<string?> ColorDelTextoAsync(string texto) => _bucle.Ejecutar(() =>
+        Descendientes(PaginaActual()).OfType<Label>().FirstOrDefault(l => l.Text?.Contains(texto) == true)?.TextColor?.ToRgbaHex()[..7]);
+
     /// <summary>Waits until the text shows on the screen or beside it.</summary>
     public async Task<string> EsperarAsync(string texto, int milisegundos = 15000)
     {
@@ -358,7 +361,8 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
         for (var i = 0; i < 300 && quieto < 3; i++)
         {
             await Task.Delay(50);
-            quieto = _bucle.Ocioso && Volatile.Read(ref _peticionesEnCurso) <= 0 ? quieto + 1 : 0;
+            var animando = _ventana?.Handler?.MauiContext?.Services.GetService<Microsoft.Maui.Animations.IAnimationManager>()?.Ticker.IsRunning == true;
+            quieto = _bucle.Ocioso && !animando && Volatile.Read(ref _peticionesEnCurso) <= 0 ? quieto + 1 : 0;
         }
     }
 
@@ -440,7 +444,7 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
         return dibujo.ToString();
     }
 
-    private void Recorrer(Element elemento, Dibujo dibujo, int nivel, bool activo)
+    private void Recorrer(Element elemento, Dibujo dibujo, int nivel, bool activo, bool sinTextos = false)
     {
         if (elemento is VisualElement { IsVisible: false }) return;
         var sangria = new string(' ', nivel * 2);
@@ -448,7 +452,7 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
 
         switch (elemento)
         {
-            case Label label when label == _omitir:
+            case Label or Image when sinTextos:
                 return;
             case Label label:
                 var texto = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
@@ -482,9 +486,8 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
                 dibujo.Objetivo($"{sangria}(deslizador {deslizador.Minimum:0.##}–{deslizador.Maximum:0.##}) {deslizador.Value:0.##}", "deslizador",
                     deslizar: v => deslizador.Value = v, activo: habilitado);
                 return;
-            case Image imagen when imagen.Source is UriImageSource or FileImageSource:
-                var fuente = imagen.Source is UriImageSource uri ? uri.Uri?.ToString() : ((FileImageSource)imagen.Source).File;
-                if (!string.IsNullOrEmpty(fuente)) dibujo.Linea($"{sangria}(imagen) {fuente}");
+            case Image imagen when FuenteDe(imagen) is { Length: > 0 } fuente:
+                dibujo.Linea($"{sangria}(imagen) {fuente}");
                 return;
             case ProgressBar progreso:
                 dibujo.Linea($"{sangria}(progreso {progreso.Progress:P0})");
@@ -494,12 +497,16 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
         var toque = (elemento as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
         if (toque != null)
         {
+            // The texts inside what is tapped make its one line, as a person reads the card.
             var vista = (View)elemento;
-            var rotulo = Descendientes(vista).FirstOrDefault(d => d is Label && !string.IsNullOrWhiteSpace(TextoDe(d)));
-            var primerTexto = rotulo != null ? TextoDe(rotulo)!.Trim() : "(tocar)";
-            _omitir = rotulo;
-            dibujo.Objetivo($"{sangria}▸ {primerTexto}", primerTexto,
+            var textos = string.Join(" ", Descendientes(vista).Select(d => d is Image imagen ? FuenteDe(imagen) : d is Label ? TextoDe(d) : null)
+                .Where(t => !string.IsNullOrWhiteSpace(t)).Select(t => t!.Trim()));
+            if (textos.Length == 0) textos = "(tocar)";
+            dibujo.Objetivo($"{sangria}▸ {textos}", textos,
                 tocar: () => typeof(TapGestureRecognizer).GetMethod("SendTapped", Interno)!.Invoke(toque, new object?[] { vista, null }), activo: habilitado);
+            foreach (var hijo in Hijos(elemento))
+                Recorrer(hijo, dibujo, nivel, activo, sinTextos: true);
+            return;
         }
 
         if (elemento is ItemsView lista)
@@ -509,18 +516,27 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
         }
 
         foreach (var hijo in Hijos(elemento))
-            Recorrer(hijo, dibujo, nivel + (elemento is Layout ? 0 : 0), activo);
+            Recorrer(hijo, dibujo, nivel, activo, sinTextos);
     }
 
     private void RecorrerLista(ItemsView lista, Dibujo dibujo, int nivel, bool activo)
     {
-        if (lista is StructuredItemsView { Header: View cabecera }) Recorrer(cabecera, dibujo, nivel, activo);
+        // Off a phone nothing hands the header and the empty view their binding context.
+        if (lista is StructuredItemsView { Header: View cabecera })
+        {
+            BindableObject.SetInheritedBindingContext(cabecera, lista.BindingContext);
+            Recorrer(cabecera, dibujo, nivel, activo);
+        }
         else if (lista is StructuredItemsView { Header: string textoCabecera }) dibujo.Linea(textoCabecera);
 
         var items = lista.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
         if (items.Count == 0)
         {
-            if (lista.EmptyView is View vacia) Recorrer(vacia, dibujo, nivel, activo);
+            if (lista.EmptyView is View vacia)
+            {
+                BindableObject.SetInheritedBindingContext(vacia, lista.BindingContext);
+                Recorrer(vacia, dibujo, nivel, activo);
+            }
             else if (lista.EmptyView is string textoVacio) dibujo.Linea(textoVacio);
             return;
         }
@@ -547,6 +563,13 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
             }
         }
     }
+
+    private static string? FuenteDe(Image imagen) => imagen.Source switch
+    {
+        UriImageSource uri => uri.Uri?.ToString(),
+        FileImageSource archivo => archivo.File,
+        _ => null
+    };
 
     private static string? TextoDe(Element elemento) => elemento switch
     {
