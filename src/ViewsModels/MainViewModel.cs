@@ -17,11 +17,7 @@ namespace PELRAFEN.ViewsModels
         private readonly UserSessionService _sessionService;
 
         [ObservableProperty] private int tabActiva;
-        [ObservableProperty]
-        [NotifyPropertyChangedFor(nameof(HayNotificaciones))]
-        private int notificacionesSinLeer;
-
-        public bool HayNotificaciones => NotificacionesSinLeer > 0;
+        [ObservableProperty] private int notificacionesSinLeer;
 
         public MainViewModel(INotificacionesService notificacionesService, UserSessionService sessionService)
         {

@@ -65,7 +65,7 @@ namespace PELRAFEN.ViewsModels
             }
         }
 
-        public static List<CuotaDto> CalcularCuotas(PlanResponseDto plan, DateTime inicio, int pagadas)
+        private static List<CuotaDto> CalcularCuotas(PlanResponseDto plan, DateTime inicio, int pagadas)
         {
             var lista = new List<CuotaDto>();
             for (var n = 1; n <= plan.Cuotas; n++)

@@ -274,7 +274,11 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
         if (PreguntaAbierta is { } pregunta) { Responder(pregunta, null); return; }
         await _bucle.Ejecutar(async () =>
         {
-            if (Popup.Open.LastOrDefault() is { } popup) { popup.Close(null); return true; }
+            if (Popup.Open.LastOrDefault() is { } popup)
+            {
+                if (!popup.TapOutside()) Avisar("[atrás] esta ventana no se cierra tocando fuera");
+                return true;
+            }
             if (_menuAbierto) { _menuAbierto = false; if (Shell.Current != null) Shell.Current.FlyoutIsPresented = false; return true; }
             if (Shell.Current is { } shell && shell.Navigation.NavigationStack.Count > 1) { await shell.GoToAsync(".."); return true; }
             Avisar("[atrás] no hay pantalla anterior");
@@ -286,7 +290,8 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
     {
         var shell = Shell.Current;
         var pagina = PaginaActual();
-        if (shell == null || pagina == null || Shell.GetFlyoutBehavior(pagina) != FlyoutBehavior.Flyout)
+        var comportamiento = pagina != null && pagina.IsSet(Shell.FlyoutBehaviorProperty) ? Shell.GetFlyoutBehavior(pagina) : shell?.FlyoutBehavior;
+        if (shell == null || pagina == null || comportamiento != FlyoutBehavior.Flyout)
             throw new ErrorDeComando("Esta pantalla no tiene menú lateral.");
         shell.FlyoutIsPresented = true;
         _menuAbierto = true;
@@ -457,6 +462,8 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
             case Label label:
                 var texto = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
                 if (!string.IsNullOrWhiteSpace(texto)) dibujo.Linea(sangria + texto.Trim());
+                // A field without placeholder is found by the label above it.
+                dibujo.UltimoTexto = texto?.Trim() ?? string.Empty;
                 return;
             case Button boton:
                 dibujo.Objetivo($"{sangria}(botón) {boton.Text}", boton.Text ?? string.Empty, tocar: () => ((IButton)boton).Clicked(), activo: habilitado);
@@ -466,7 +473,7 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
                 return;
             case Entry entrada:
                 var valor = entrada.IsPassword && !string.IsNullOrEmpty(entrada.Text) ? new string('•', entrada.Text.Length) : entrada.Text;
-                dibujo.Objetivo($"{sangria}(campo) {entrada.Placeholder}: {valor}", entrada.Placeholder ?? string.Empty,
+                dibujo.Objetivo($"{sangria}(campo) {entrada.Placeholder ?? dibujo.UltimoTexto}: {valor}", entrada.Placeholder ?? dibujo.UltimoTexto,
                     escribir: t => entrada.Text = t, activo: habilitado);
                 return;
             case Editor editor:
@@ -628,6 +635,7 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
     {
         private readonly StringBuilder _texto = new();
         public List<Objetivo> Objetivos { get; } = new();
+        public string UltimoTexto { get; set; } = string.Empty;
 
         public void Linea(string linea) => _texto.AppendLine(linea);
 
