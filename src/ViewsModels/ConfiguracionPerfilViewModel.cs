@@ -110,7 +110,6 @@ namespace PELRAFEN.ViewsModels
         private async Task CerrarSesion()
         {
             var usuario = _sessionService.CurrentUser;
-            if (!await _alertService.ShowConfirmationAsync("Cerrar sesión", "¿Deseas cerrar tu sesión?")) return;
             if (usuario != null)
                 await _loginService.LogoutAsync($"{_urlBase}/Login/Logout", usuario.UsuarioId);
             _sessionService.Logout();

@@ -63,6 +63,23 @@ public class CuentaTests
     }
 
     [Fact]
+    public async Task UnCorreoYaRegistradoNoSeRegistraDeNuevo()
+    {
+        await using var telefono = await Telefonos.EncenderAsync();
+        await telefono.TocarAsync("Crear cuenta");
+        await telefono.EscribirAsync("Nombres", "Ana");
+        await telefono.EscribirAsync("Apellidos", "Otra");
+        await telefono.EscribirAsync("Correo electrónico", Telefonos.Cliente);
+        await telefono.EscribirAsync("Cédula", "30111222");
+        await telefono.EscribirAsync("Teléfono", "1112233");
+        await telefono.TocarAsync("Registrarme");
+        await telefono.EsperarAsync("No se pudo completar el registro");
+        await telefono.TocarAsync("OK");
+        Assert.Contains("Registrarme", await telefono.MirarAsync());
+        Assert.DoesNotContain("setpassword", Correo.UltimoPara(Telefonos.Cliente) ?? string.Empty);
+    }
+
+    [Fact]
     public async Task UnEnlaceDeContrasenaInventadoSeRechaza()
     {
         await using var telefono = await Telefonos.EncenderAsync();

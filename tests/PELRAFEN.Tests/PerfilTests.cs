@@ -67,7 +67,6 @@ public class PerfilTests
 
         await telefono.TocarAsync("Configuración de Perfil");
         await telefono.TocarAsync("Cerrar sesión");
-        await telefono.TocarAsync("Sí");
         await telefono.EsperarAsync("Catálogo Destacado");
         await telefono.TocarAsync("Ingresar");
         await telefono.TocarAsync("Ingresar con huella");
