@@ -1,5 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace PELRAFEN.DTOs
 {
@@ -11,5 +12,10 @@ namespace PELRAFEN.DTOs
         /// Pagos.Count.
         /// </summary>
         public List<PagoDto> Pagos { get; set; } = new();
+
+        /// <summary>
+        /// The last instalment an approved payment covers; a payment may cover several at once.
+        /// </summary>
+        public int CuotasPagadas => Pagos.Where(p => p.Estatus == "A").Select(p => p.NumeroCuota).DefaultIfEmpty(0).Max();
     }
 }

@@ -63,7 +63,7 @@ namespace PELRAFEN.ViewsModels
                 var solicitudes = await _solicitudesService.GetSolicitudAsync($"{_urlBase}/Solicitudes/Usuario/{usuario.UsuarioId}");
                 var ultima = solicitudes.OrderByDescending(s => s.FechaCreacion).FirstOrDefault();
                 var historial = await _pagosService.GetPagosUsuarioAsync($"{_urlBase}/Pagos/Usuario/{usuario.UsuarioId}");
-                var pagadas = historial.Pagos.Where(p => p.Estatus == "A").Select(p => p.NumeroCuota).DefaultIfEmpty(0).Max();
+                var pagadas = historial.CuotasPagadas;
                 _sessionService.CuotasPagadasGlobal = pagadas;
                 _sessionService.TotalCuotasGlobal = historial.TotalCuotasPlan;
 

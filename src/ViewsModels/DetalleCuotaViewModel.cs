@@ -1,4 +1,3 @@
-using System.Globalization;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using PELRAFEN.DTOs;
@@ -88,7 +87,7 @@ namespace PELRAFEN.ViewsModels
             CuotasSeleccionadas = seleccion.Count;
             var suma = seleccion.Sum(c => c.Monto);
             _montoTotal = Math.Round(suma + suma * _tasa / 100m, 2);
-            MontoMostrar = _montoTotal.ToString("C2", CultureInfo.CurrentCulture);
+            MontoMostrar = $"$ {_montoTotal:N2}";
             FechaVencimiento = seleccion.Last().FechaVencimiento;
             var plan = Solicitud?.PlanDto?.Titulo;
             Concepto = seleccion.Count == 1

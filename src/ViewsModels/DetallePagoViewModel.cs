@@ -1,4 +1,3 @@
-using System.Globalization;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Configuration;
@@ -30,7 +29,7 @@ namespace PELRAFEN.ViewsModels
         async partial void OnPagoChanged(PagoDto value)
         {
             if (value == null) return;
-            MontoTexto = value.Monto.ToString("C2", CultureInfo.CurrentCulture);
+            MontoTexto = $"$ {value.Monto:N2}";
             try
             {
                 IsBusy = true;

@@ -55,7 +55,7 @@ namespace PELRAFEN.ViewsModels
                 }
 
                 var historial = await _pagosService.GetPagosUsuarioAsync($"{_urlBase}/Pagos/Usuario/{usuarioId}");
-                var pagadas = historial.Pagos.Where(p => p.Estatus == "A").Select(p => p.NumeroCuota).DefaultIfEmpty(0).Max();
+                var pagadas = historial.CuotasPagadas;
                 TituloPlan = _solicitud.PlanDto.Titulo;
                 Cuotas = new ObservableCollection<CuotaDto>(CalcularCuotas(_solicitud.PlanDto, _solicitud.FechaCreacion ?? DateTime.Today, pagadas));
             }

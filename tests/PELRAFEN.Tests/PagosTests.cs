@@ -52,12 +52,12 @@ public class PagosTests
         await telefono.TocarAsync("Pagos");
         await telefono.TocarAsync("Pagar");
         var pantalla = await telefono.EsperarAsync("Cuotas seleccionadas: 1");
-        Assert.Contains("99,75", pantalla);
+        Assert.Contains("$ 99,75", pantalla);
         Assert.Contains("(deslizador 3–12) 3", pantalla);
 
         await telefono.DeslizarAsync("deslizador", 5);
         pantalla = await telefono.EsperarAsync("Cuotas seleccionadas: 3");
-        Assert.Contains("299,25", pantalla);
+        Assert.Contains("$ 299,25", pantalla);
         Assert.Contains("Vence el 15/12/2026", pantalla);
 
         await telefono.TocarAsync("Solicitar ayuda");
