@@ -130,35 +130,22 @@ namespace PELRAFEN.Services.Login
         /// On failure, Mensaje holds the raw response body or the exception message, not a message
         /// prepared for the user.
         /// </summary>
-        public async Task<(bool exito, string mensaje)> RestablecerPasswordAsync(string email, string otp, string nuevaPassword)
+        public Task<(bool exito, string mensaje)> RestablecerPasswordAsync(string email, string otp, string nuevaPassword)
         {
-            try {
-                var request = new { Email = email, Otp = otp, NuevaPassword = nuevaPassword };
-                var appSettings = _configuration.GetRequiredSection("ApiSettings").Get<ApiConfigurationSetting>();
-                var url = $"{appSettings.UrlBase}/Usuarios/RestablecerPassword";
-                var response = await _httpClient.PostAsJsonAsync(url, request);
-
-                if (response.IsSuccessStatusCode) {
-                    return (true, "Éxito");
-                }
-                else {
-                    var errorDetail = await response.Content.ReadAsStringAsync();
-                    return (false, errorDetail);
-                }
-            }
-            catch (Exception ex) {
-                return (false, ex.Message);
-            }
+            return EnviarClaveAsync("/Usuarios/RestablecerPassword", new { Email = email, Otp = otp, NuevaPassword = nuevaPassword });
         }
         /// <summary>
         /// Like RestablecerPasswordAsync, Mensaje holds the raw response body on failure.
         /// </summary>
-        public async Task<(bool exito, string mensaje)> CambiarPasswordAsync(Guid idUsuario, string passwordActual, string nuevaPassword)
+        public Task<(bool exito, string mensaje)> CambiarPasswordAsync(Guid idUsuario, string passwordActual, string nuevaPassword)
+        {
+            return EnviarClaveAsync("/Usuarios/CambiarPassword", new { IdUsuario = idUsuario, PasswordActual = passwordActual, NuevaPassword = nuevaPassword });
+        }
+        private async Task<(bool exito, string mensaje)> EnviarClaveAsync(string ruta, object request)
         {
             try {
-                var request = new { IdUsuario = idUsuario, PasswordActual = passwordActual, NuevaPassword = nuevaPassword };
                 var appSettings = _configuration.GetRequiredSection("ApiSettings").Get<ApiConfigurationSetting>();
-                var url = $"{appSettings.UrlBase}/Usuarios/CambiarPassword";
+                var url = $"{appSettings.UrlBase}{ruta}";
                 var response = await _httpClient.PostAsJsonAsync(url, request);
 
                 if (response.IsSuccessStatusCode) {
