@@ -51,9 +51,10 @@ namespace PELRAFEN.ViewsModels
                 var subidos = IsOffline
                     ? await _cacheService.ObtenerCacheAsync<List<Documento>>(CacheKey)
                     : await _documentosService.GetDocumentosByUserId();
-                subidos ??= new List<Documento>();
-                if (!IsOffline)
+                // The service gives null when the call fails; that keeps the saved list as it was.
+                if (!IsOffline && subidos != null)
                     await _cacheService.GuardarCacheAsync(CacheKey, subidos);
+                subidos ??= new List<Documento>();
 
                 Documentos = new ObservableCollection<DocumentoDTO>(Enum.GetValues<Tipo_Documento>().Select(tipo =>
                 {
