@@ -49,6 +49,8 @@ public static class ApiServer
     private static IResult Sobre(object? data, string mensaje = "OK", string? token = null, int conteo = 0) =>
         Results.Json(new { Action = true, Message = mensaje, StatusCode = 200, Data = data, Token = token, CountRecord = conteo }, Json);
 
+    private static IResult Rechazo(string mensaje) => Results.Text(mensaje, "text/plain; charset=utf-8", statusCode: 400);
+
     private static IResult Falla(int estado, string mensaje, object? data = null) =>
         Results.Json(new { Action = false, Message = mensaje, StatusCode = estado, Data = data, Token = (string?)null, CountRecord = 0 }, Json, statusCode: estado);
 
@@ -172,11 +174,11 @@ public static class ApiServer
             lock (candado)
             {
                 if (new[] { r.Nombres, r.Apellidos, r.Correo_Electronico, r.Codigo, r.Telefono }.Any(string.IsNullOrWhiteSpace))
-                    return Results.BadRequest("Faltan datos del registro.");
+                    return Rechazo("Faltan datos del registro.");
                 if (d.Usuarios.Any(u => string.Equals(u.Correo_Electronico, r.Correo_Electronico!.Trim(), StringComparison.OrdinalIgnoreCase)))
-                    return Results.BadRequest("El correo ya está registrado.");
+                    return Rechazo("El correo ya está registrado.");
                 if (d.Usuarios.Any(u => u.Codigo == r.Codigo!.Trim() && u.Nacionalidad == (r.Nacionalidad ?? "V")))
-                    return Results.BadRequest("La cédula ya está registrada.");
+                    return Rechazo("La cédula ya está registrada.");
 
                 var usuario = Crear(r.Nombres, r.Apellidos, r.Correo_Electronico!, r.Codigo_Referido);
                 usuario.Nacionalidad = r.Nacionalidad ?? "V";
@@ -263,9 +265,9 @@ public static class ApiServer
             {
                 var usuario = d.Usuarios.FirstOrDefault(u => string.Equals(u.Correo_Electronico, r.Email?.Trim(), StringComparison.OrdinalIgnoreCase));
                 if (usuario == null || !d.CodigosReset.TryGetValue(usuario.Correo_Electronico, out var codigo) || codigo != r.Otp?.Trim())
-                    return Results.BadRequest("El código no es válido.");
+                    return Rechazo("El código no es válido.");
                 if (string.IsNullOrWhiteSpace(r.NuevaPassword))
-                    return Results.BadRequest("La contraseña no puede ser vacía.");
+                    return Rechazo("La contraseña no puede ser vacía.");
                 d.CodigosReset.Remove(usuario.Correo_Electronico);
                 usuario.Password = Hash(r.NuevaPassword);
                 return Sobre(true, "Contraseña restablecida");
@@ -276,9 +278,9 @@ public static class ApiServer
         {
             if (r.IdUsuario != u.UsuarioId) return Results.Forbid();
             if (u.Password == null || r.PasswordActual == null || u.Password != Hash(r.PasswordActual))
-                return Results.BadRequest("La contraseña actual no es correcta.");
+                return Rechazo("La contraseña actual no es correcta.");
             if (string.IsNullOrWhiteSpace(r.NuevaPassword))
-                return Results.BadRequest("La contraseña no puede ser vacía.");
+                return Rechazo("La contraseña no puede ser vacía.");
             u.Password = Hash(r.NuevaPassword);
             return Sobre(true, "Contraseña actualizada");
         }));
