@@ -57,14 +57,10 @@ namespace CommunityToolkit.Maui.Views
 
         public bool CanBeDismissedByTappingOutsideOfPopup { get; set; } = true;
 
-        public event EventHandler? Opened;
-        public event EventHandler? Closed;
-
         internal Task<object?> Show()
         {
             _result = new TaskCompletionSource<object?>();
             lock (_open) _open.Add(this);
-            Opened?.Invoke(this, EventArgs.Empty);
             return _result.Task;
         }
 
@@ -74,7 +70,6 @@ namespace CommunityToolkit.Maui.Views
             {
                 if (!_open.Remove(this)) return;
             }
-            Closed?.Invoke(this, EventArgs.Empty);
             _result?.TrySetResult(result);
         }
 
@@ -157,7 +152,6 @@ namespace CommunityToolkit.Maui.Alerts
     {
         string Text { get; }
         Task Show(CancellationToken token = default);
-        Task Dismiss(CancellationToken token = default);
     }
 
     public sealed class Toast : IToast
@@ -166,18 +160,14 @@ namespace CommunityToolkit.Maui.Alerts
         public static event Action<IToast>? Shown;
 
         public string Text { get; private init; } = string.Empty;
-        public ToastDuration Duration { get; private init; }
-        public double TextSize { get; private init; }
 
         public static IToast Make(string message, ToastDuration duration = ToastDuration.Short, double textSize = 14) =>
-            new Toast { Text = message, Duration = duration, TextSize = textSize };
+            new Toast { Text = message };
 
         public Task Show(CancellationToken token = default)
         {
             Shown?.Invoke(this);
             return Task.CompletedTask;
         }
-
-        public Task Dismiss(CancellationToken token = default) => Task.CompletedTask;
     }
 }

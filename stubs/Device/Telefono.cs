@@ -66,8 +66,6 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
     /// <summary>Everything printed beside the screen: toasts, alerts, links opened, errors.</summary>
     public IReadOnlyList<string> Avisos { get { lock (_avisos) return _avisos.ToList(); } }
 
-    public IServiceProvider Servicios => _mauiApp.Services;
-
     /// <summary>Starts the API (unless one is given) and the app on the data folder.</summary>
     public static async Task<Telefono> EncenderAsync(string carpeta, Action<string>? salida = null, bool conApi = true)
     {
