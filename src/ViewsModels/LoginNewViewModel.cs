@@ -2,6 +2,7 @@ using System.ComponentModel.DataAnnotations;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Maui.Storage;
 using Plugin.Firebase.CloudMessaging;
 using PELRAFEN.AppConfiguration;
 using PELRAFEN.DTOs;
@@ -39,8 +40,9 @@ namespace PELRAFEN.ViewsModels
         public async Task CargarCredencialesAsync()
         {
             var (usuario, _) = await _sessionService.ObtenerCredencialesSiHabilitadoAsync();
-            IsBiometricoDisponible = !string.IsNullOrEmpty(usuario);
-            if (IsBiometricoDisponible && string.IsNullOrEmpty(Login.Username))
+            // The fingerprint restores the saved session, which a logout removes.
+            IsBiometricoDisponible = !string.IsNullOrEmpty(usuario) && !string.IsNullOrEmpty(await SecureStorage.GetAsync("auth_token"));
+            if (!string.IsNullOrEmpty(usuario) && string.IsNullOrEmpty(Login.Username))
                 Login.Username = usuario;
         }
 

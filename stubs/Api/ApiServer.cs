@@ -295,7 +295,7 @@ public static class ApiServer
         {
             if (id != u.UsuarioId) return Results.Forbid();
             if (string.IsNullOrWhiteSpace(r.Nombres) || string.IsNullOrWhiteSpace(r.Apellidos))
-                return Falla(400, "Nombres y apellidos son obligatorios.");
+                return Rechazo("Nombres y apellidos son obligatorios.");
             u.Nombres = r.Nombres.Trim();
             u.Apellidos = r.Apellidos.Trim();
             u.Telefono = r.Telefono?.Trim() ?? "";
@@ -320,7 +320,7 @@ public static class ApiServer
         {
             var form = ctx.Request.ReadFormAsync().GetAwaiter().GetResult();
             var foto = form.Files["Foto"];
-            if (foto == null || foto.Length == 0) return Falla(400, "Falta la foto.");
+            if (foto == null || foto.Length == 0) return Rechazo("Falta la foto.");
             if (form["UsuarioId"].ToString() != u.UsuarioId.ToString()) return Results.Forbid();
             u.Url_Foto_Perfil = UrlArchivo(ctx, Guardar(foto));
             return Sobre(u.Url_Foto_Perfil, "Foto actualizada");

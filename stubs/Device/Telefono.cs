@@ -164,6 +164,7 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
             case "link": await EnlaceAsync(resto); break;
             case "push": await PushAsync(resto); break;
             case "resume": await ReanudarAsync(); break;
+            case "restart": await ReiniciarAsync(); break;
             case "offline": await ConexionAsync(false); break;
             case "online": await ConexionAsync(true); break;
             case "help": return Ayuda;
@@ -185,6 +186,7 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
           link URL         abre un enlace en la app (invitación o crear contraseña)
           push título|texto  llega una notificación; aparece arriba para tocarla
           resume           la app vuelve del segundo plano
+          restart          cierra la app y la abre de nuevo con los mismos datos (el backend sigue en marcha)
           offline / online  quita o devuelve la conexión
           quit             apaga el teléfono
         """;

@@ -169,6 +169,12 @@ public class CuentaTests
         await telefono.TocarAsync("Ingresar con huella");
         await telefono.TocarAsync("Huella correcta");
         await telefono.EsperarAsync("Ana López!");
+
+        await telefono.TocarAsync("Perfil");
+        await telefono.TocarAsync("Configuración de Perfil");
+        await telefono.TocarAsync("Cerrar sesión");
+        await telefono.EsperarAsync("Catálogo Destacado");
+        Assert.DoesNotContain("Ingresar con huella", await TocarIngresar(telefono));
     }
 
     private static async Task<string> TocarIngresar(PELRAFEN.Device.Telefono telefono)

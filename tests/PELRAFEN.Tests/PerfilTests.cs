@@ -35,7 +35,8 @@ public class PerfilTests
 
         await telefono.EscribirAsync("Nombres", "");
         await telefono.TocarAsync("Guardar cambios");
-        await telefono.EsperarAsync("Nombres y apellidos son obligatorios");
+        var alerta = await telefono.EsperarAsync("Nombres y apellidos son obligatorios");
+        Assert.Contains("Nombres y apellidos son obligatorios.", alerta.Split(Environment.NewLine));
         await telefono.TocarAsync("OK");
 
         await telefono.EscribirAsync("Nombres", "Anabel");
@@ -68,9 +69,6 @@ public class PerfilTests
         await telefono.TocarAsync("Configuración de Perfil");
         await telefono.TocarAsync("Cerrar sesión");
         await telefono.EsperarAsync("Catálogo Destacado");
-        await telefono.TocarAsync("Ingresar");
-        await telefono.TocarAsync("Ingresar con huella");
-        await telefono.EsperarAsync("No se pudo verificar tu huella");
     }
 
     [Fact]
