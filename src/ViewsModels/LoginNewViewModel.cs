@@ -110,7 +110,7 @@ namespace PELRAFEN.ViewsModels
         [RelayCommand]
         private async Task IniciarSesionBiometrica()
         {
-            if (await _sessionService.IntentarLoginBiometricoAsync() && _sessionService.IsUserLoggedIn)
+            if (await _sessionService.IntentarLoginBiometricoAsync())
             {
                 await ((AppShell)Shell.Current).HideLandingPageAndNavigateToDashboard();
                 return;

@@ -18,7 +18,8 @@ namespace PELRAFEN.Platforms.Android
     {
         /// <summary>
         /// Static so the activity result handler can complete it; each call to AuthenticateAsync
-        /// replaces it, so an earlier pending task is never completed by the newer sign-in.
+        /// replaces it, and an earlier pending task first ends with empty strings, as a cancelled
+        /// sign-in does.
         /// </summary>
         public static TaskCompletionSource<(
             string Provider,
@@ -32,6 +33,7 @@ namespace PELRAFEN.Platforms.Android
             string Email,
             string Nombre)> AuthenticateAsync()
         {
+            _completionSource?.TrySetResult((string.Empty, string.Empty, string.Empty, string.Empty));
             _completionSource = new TaskCompletionSource<(
                 string Provider,
                 string ProviderUserId,

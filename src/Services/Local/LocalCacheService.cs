@@ -28,6 +28,7 @@ namespace PELRAFEN.Services.Local
     {
         private SQLiteAsyncConnection? _database;
         private readonly string _dbPath;
+        private readonly SemaphoreSlim _initLock = new(1, 1);
 
         public LocalCacheService()
         {
@@ -35,15 +36,26 @@ namespace PELRAFEN.Services.Local
         }
 
         /// <summary>
-        /// Opens the connection and creates the table once per instance. Two calls made at the same
-        /// moment can both get past the null check.
+        /// Opens the connection and creates the table once per instance. Calls made at the same
+        /// moment wait for the first one, and _database is set only once the table exists.
         /// </summary>
         private async Task InitAsync()
         {
             if (_database != null) return;
 
-            _database = new SQLiteAsyncConnection(_dbPath, true);
-            await _database.CreateTableAsync<CacheRecord>();
+            await _initLock.WaitAsync();
+            try
+            {
+                if (_database != null) return;
+
+                var database = new SQLiteAsyncConnection(_dbPath, true);
+                await database.CreateTableAsync<CacheRecord>();
+                _database = database;
+            }
+            finally
+            {
+                _initLock.Release();
+            }
         }
 
         public async Task<T?> ObtenerCacheAsync<T>(string clave)

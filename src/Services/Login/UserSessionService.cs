@@ -76,13 +76,12 @@ namespace PELRAFEN.Services.Login
 
             var authResult = await _biometricService.AuthenticateAsync(authRequest, CancellationToken.None);
 
-            // After a successful scan, LoadSessionAsync may still leave CurrentUser null if no
-            // user JSON is stored, yet this method returns true anyway.
+            // After a successful scan, access is given only if LoadSessionAsync found the saved user.
             if (authResult.Status == BiometricResponseStatus.Success)
             {
                 // Si pasa, cargamos los datos desde el almacenamiento y damos acceso
                 await LoadSessionAsync();
-                return true;
+                return IsUserLoggedIn;
             }
 
             return false;
