@@ -55,3 +55,12 @@ public partial class PlanDto : ObservableObject
         _ => Frecuencia
     };
 }
+
+/// <summary>
+/// One picture of a plan; Imagen_Url defaults to empty rather than null.
+/// </summary>
+public class ImagenDto
+{
+    public Guid ImagenId { get; set; }
+    public string Imagen_Url { get; set; } = string.Empty;
+}
