@@ -25,7 +25,6 @@ using PELRAFEN.Services.Usuario;
 using System.Globalization;
 using System.Reflection;
 using Syncfusion.Maui.Toolkit.Hosting;
-using Microsoft.Maui.LifecycleEvents;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Handlers;
 using Microsoft.Maui.Controls.Handlers.Items;

@@ -4,7 +4,6 @@ namespace PELRAFEN.Views;
 
 public partial class LandingPage : ContentPage
 {
-	private LandingPage LandingRoot;
 	private CarouselView BannerCarousel;
 	private IndicatorView indicatorView;
 
@@ -18,7 +17,6 @@ public partial class LandingPage : ContentPage
 
 	private void InitializeComponent()
 	{
-		LandingRoot = this;
 		Title = "PELRAFEN";
 		Shell.SetNavBarIsVisible(this, true);
 
@@ -43,7 +41,7 @@ public partial class LandingPage : ContentPage
 			VerticalOptions = LayoutOptions.Center
 		};
 		Grid.SetColumn(loginButton, 1);
-		loginButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.ExecuteLoginCommand", source: LandingRoot));
+		loginButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.ExecuteLoginCommand", source: this));
 		loginButton.SetAppThemeColor(Button.TextColorProperty, GetColor("Gray600"), GetColor("Black"));
 
 		var registerButton = new Button
@@ -57,7 +55,7 @@ public partial class LandingPage : ContentPage
 		};
 		Grid.SetColumn(registerButton, 2);
 		registerButton.SetAppThemeColor(VisualElement.BackgroundColorProperty, GetColor("PrimaryLight"), GetColor("Primary"));
-		registerButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.ExecuteRegisterCommand", source: LandingRoot));
+		registerButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.ExecuteRegisterCommand", source: this));
 		registerButton.SetAppThemeColor(Button.TextColorProperty, GetColor("Gray600"), GetColor("Black"));
 
 		var titleGrid = new Grid
@@ -317,7 +315,7 @@ public partial class LandingPage : ContentPage
 	{
 		var grid = new Grid();
 		var tap = new TapGestureRecognizer();
-		tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.BannerSeleccionadoCommand", source: LandingRoot));
+		tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.BannerSeleccionadoCommand", source: this));
 		tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
 		grid.GestureRecognizers.Add(tap);
 
@@ -365,7 +363,7 @@ public partial class LandingPage : ContentPage
 			Stroke = new SolidColorBrush(GetColor("Primary"))
 		};
 		var tap = new TapGestureRecognizer();
-		tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.SeleccionarCategoriaCommand", source: LandingRoot));
+		tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.SeleccionarCategoriaCommand", source: this));
 		tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
 		chip.GestureRecognizers.Add(tap);
 
@@ -396,7 +394,7 @@ public partial class LandingPage : ContentPage
 	{
 		var card = new VerticalStackLayout { Spacing = 5 };
 		var tap = new TapGestureRecognizer();
-		tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.VerPlanCommand", source: LandingRoot));
+		tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.VerPlanCommand", source: this));
 		tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
 		card.GestureRecognizers.Add(tap);
 

@@ -67,7 +67,7 @@ namespace PELRAFEN.ViewsModels
                         FileName = documento?.FileName,
                         // The letter codes and the status names are declared in the same order.
                         Estatus = documento != null && Enum.TryParse<EstatusCodeDocumentos>(documento.Estatus, out var codigo)
-                            ? ((EstatusDocumentos)(int)codigo).ToString()
+                            ? ((EstatusDocumentos)codigo).ToString()
                             : EstatusDocumentos.PENDIENTE.ToString()
                     };
                 }));

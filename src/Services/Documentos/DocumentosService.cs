@@ -73,7 +73,6 @@ namespace PELRAFEN.Services.Documentos
                 }
                 else
                 {
-                    var errorContent = await response.Content.ReadAsStringAsync();
                     return false;
                 }
             }

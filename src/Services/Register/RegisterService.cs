@@ -55,10 +55,10 @@ namespace PELRAFEN.Services.Register
                 if (response.IsSuccessStatusCode)
                 {
                     var result = await response.Content.ReadAsStringAsync();
-             // The parsed body is not used; a body that fails to parse still throws and so returns
-             // false.
-             var notificacion = JsonConvert.DeserializeObject<RegisterDTO>(result);
-                    return  true; 
+                    // The parsed body is not used; a body that fails to parse still throws and so
+                    // returns false.
+                    JsonConvert.DeserializeObject<RegisterDTO>(result);
+                    return true;
                 }
 
                 return false;

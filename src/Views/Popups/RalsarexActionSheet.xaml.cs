@@ -1,5 +1,4 @@
 using CommunityToolkit.Maui.Views;
-using Microsoft.Maui.Devices;
 
 namespace PELRAFEN.Views.Popups;
 
@@ -11,8 +10,6 @@ public partial class RalsarexActionSheet : Popup
         // Replaces the XAML placeholder title; must run after InitializeComponent, which creates
         // LblTitulo. A null titulo throws here.
         LblTitulo.Text = titulo.ToUpper();
-
-        var filas = DeviceDisplay.MainDisplayInfo;
     }
 
     /// <summary>
