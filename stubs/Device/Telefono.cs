@@ -460,7 +460,7 @@ public sealed class Telefono : IPantalla, IAsyncDisposable
             case Label or Image when sinTextos:
                 return;
             case Label label:
-                var texto = label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text;
+                var texto = TextoDe(label);
                 if (!string.IsNullOrWhiteSpace(texto)) dibujo.Linea(sangria + texto.Trim());
                 // A field without placeholder is found by the label above it.
                 dibujo.UltimoTexto = texto?.Trim() ?? string.Empty;
